@@ -1,0 +1,22 @@
+using log4net;
+using log4net.Config;
+using Microsoft.Win32;
+using System.Security.Principal;
+using System.Windows.Forms;
+
+namespace QUARENOR.OutlookMagic
+{
+    /// <summary>
+    /// Fixed identity strings: product names for the full and demo builds, the company name and the
+    /// web addresses.
+    /// </summary>
+    internal class OutlookMagic
+    {
+        
+        internal const string ProductName = "QUARENOR Outlook Magic v3.1.0.0";
+        internal const string ProductDemoname = "QUARENOR Outlook Magic Demo v3.1";
+        internal const string CompanyName = "QUARENOR";
+        internal const string Website = "http://www.vendor.example/";
+        internal const string BuyWebsite = "http://www.vendor.example/outlook-magic.html";
+    }
+}
