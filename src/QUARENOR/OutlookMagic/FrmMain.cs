@@ -148,6 +148,21 @@ namespace QUARENOR.OutlookMagic
 				LaunchWebsite("http://www.quarenor.example/");			
 			}
 		}
+		/// <summary>
+		/// The window's set-up, as the command-line constructor does its own.
+		/// </summary>
+		private void init()
+		{
+			checkForFullVersion();
+			registerRedemption();
+			recvdFrom.Value = new DateTime(1990, 1, 1);
+			recvdTo.Value = new DateTime(System.DateTime.Now.Year, System.DateTime.Now.Month, System.DateTime.Now.Day);
+			m_DeletedItems = chkExcludeDeletedItem.Checked;
+			m_SentItems = chkExcludeSentItem.Checked;
+			m_SubFolders = chkSubFolders.Checked;
+			XmlConfigurator.Configure();
+			this.FormClosing += new FormClosingEventHandler(FrmMain_FormClosing);
+		}
 		private void checkForFullVersion()
 		{
 			if(Util.IsFullVersion())
