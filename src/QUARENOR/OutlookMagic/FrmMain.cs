@@ -197,6 +197,7 @@ namespace QUARENOR.OutlookMagic
 				m_CommandLineInvoke = true;
 				txtDestination.Text = destPath;
 				m_TempPath = destPath;
+				m_DestinationPath = destPath;
 				btnBrowse_Click(this,null);
 
 				switch(targetType.ToUpper())
