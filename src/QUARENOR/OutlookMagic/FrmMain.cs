@@ -463,7 +463,7 @@ namespace QUARENOR.OutlookMagic
             try
             {
                 ThreadPool.SetMaxThreads(5, 5);
-                m_Event = new ManualResetEvent(false);
+                m_Event = new ManualResetEvent(m_PSTFileTable.Rows.Count == 0);
                 m_EventIndexCnt = m_PSTFileTable.Rows.Count;
 
                 foreach (DataRow oRow in m_PSTFileTable.Rows)
