@@ -321,7 +321,7 @@ namespace QUARENOR.OutlookMagic
         {
             try
             {
-                userGrid.DataSource = m_PSTFileTable;
+                userGrid.DataSource = m_PSTFileTable.Copy();
                 if (chkSubFolders.Checked)
                 {
                     searchProgress.Visible = false;
@@ -1927,7 +1927,7 @@ namespace QUARENOR.OutlookMagic
         /// <param name="e"></param>
         private void refreshTimer_Tick(object sender, EventArgs e)
         {
-            userGrid.DataSource = m_PSTFileTable;
+            lock (m_LockObject) { userGrid.DataSource = m_PSTFileTable.Copy(); }
             float progVal = (((float)m_TotalDone) / m_TotalItems) * 100;
             int i = (int)progVal;
             if (i >= 0 && i < 100)
