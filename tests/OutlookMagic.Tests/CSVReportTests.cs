@@ -1,0 +1,25 @@
+using System.Data;
+using System.IO;
+using PrinoVex.Gadgets;
+using Xunit;
+
+namespace OutlookMagic.Tests
+{
+    public class CSVReportTests
+    {
+        [Fact]
+        public void WritesTheHeaderThenTheRowsWithTheEscapesUndone()
+        {
+            DataTable table = new DataTable();
+            table.Columns.Add("FileName");
+            table.Columns.Add("Status");
+            table.Rows.Add("a%2Fb%5Cc", "100%25");
+            table.Rows.Add(null, "Done");
+            string path = Path.GetTempFileName();
+
+            new CSVReport().CreateCSVfile(table, path, false);
+
+            Assert.Equal(new[] { "FileName,Status", @"a/b\c,100%", ",Done" }, File.ReadAllLines(path));
+        }
+    }
+}
