@@ -61,9 +61,25 @@ namespace Redemption
             return result == 1;
         }
 
+        internal delegate int SizeOf(IntPtr item, out UIntPtr size, ref IntPtr error);
+        internal delegate int Read(IntPtr item, byte[] value, UIntPtr size, ref IntPtr error);
+
+        /// <summary>A value that libpff gives by its size first, then its bytes; null where the item lacks it.</summary>
+        internal static byte[] Bytes(IntPtr item, SizeOf sizeOf, Read read)
+        {
+            IntPtr error = IntPtr.Zero;
+            UIntPtr size;
+            if (!Ok(sizeOf(item, out size, ref error), ref error))
+            {
+                return null;
+            }
+            byte[] data = new byte[(int)size];
+            return Ok(read(item, data, size, ref error), ref error) ? data : null;
+        }
+
         internal static string Utf8(byte[] data)
         {
-            return Encoding.UTF8.GetString(data).TrimEnd('\0');
+            return data == null ? null : Encoding.UTF8.GetString(data).TrimEnd('\0');
         }
 
         /// <summary>A string property of one record set, or null where the item lacks it.</summary>

@@ -103,14 +103,7 @@ namespace Redemption
             {
                 if (m_Body == null && m_Item != IntPtr.Zero)
                 {
-                    IntPtr error = IntPtr.Zero;
-                    UIntPtr size;
-                    if (Pff.Ok(Pff.libpff_message_get_plain_text_body_size(m_Item, out size, ref error), ref error))
-                    {
-                        byte[] data = new byte[(int)size];
-                        Pff.Ok(Pff.libpff_message_get_plain_text_body(m_Item, data, size, ref error), ref error);
-                        m_Body = Pff.Utf8(data);
-                    }
+                    m_Body = Pff.Utf8(Pff.Bytes(m_Item, Pff.libpff_message_get_plain_text_body_size, Pff.libpff_message_get_plain_text_body));
                 }
                 return m_Body ?? "";
             }
@@ -122,17 +115,11 @@ namespace Redemption
         {
             get
             {
-                if (m_HTMLBody == null && m_Item != IntPtr.Zero)
+                byte[] data = m_HTMLBody == null && m_Item != IntPtr.Zero ? Pff.Bytes(m_Item, Pff.libpff_message_get_html_body_size, Pff.libpff_message_get_html_body) : null;
+                if (data != null)
                 {
-                    IntPtr error = IntPtr.Zero;
-                    UIntPtr size;
-                    if (Pff.Ok(Pff.libpff_message_get_html_body_size(m_Item, out size, ref error), ref error))
-                    {
-                        byte[] data = new byte[(int)size];
-                        Pff.Ok(Pff.libpff_message_get_html_body(m_Item, data, size, ref error), ref error);
-                        uint? codePage = Pff.Number(m_Item, 0, 0x3FDE);
-                        m_HTMLBody = (codePage.HasValue ? Encoding.GetEncoding((int)codePage.Value) : Encoding.UTF8).GetString(data).TrimEnd('\0');
-                    }
+                    uint? codePage = Pff.Number(m_Item, 0, 0x3FDE);
+                    m_HTMLBody = (codePage.HasValue ? Encoding.GetEncoding((int)codePage.Value) : Encoding.UTF8).GetString(data).TrimEnd('\0');
                 }
                 return m_HTMLBody ?? "<html><body>" + WebUtility.HtmlEncode(Body).Replace("\r\n", "\n").Replace("\n", "<br/>\n") + "</body></html>";
             }

@@ -124,14 +124,7 @@ namespace Redemption
             Parent = parent;
             if (handle != IntPtr.Zero)
             {
-                IntPtr error = IntPtr.Zero;
-                UIntPtr size;
-                if (Pff.Ok(Pff.libpff_folder_get_utf8_name_size(handle, out size, ref error), ref error))
-                {
-                    byte[] data = new byte[(int)size];
-                    Pff.Ok(Pff.libpff_folder_get_utf8_name(handle, data, size, ref error), ref error);
-                    m_Name = Pff.Utf8(data);
-                }
+                m_Name = Pff.Utf8(Pff.Bytes(handle, Pff.libpff_folder_get_utf8_name_size, Pff.libpff_folder_get_utf8_name));
             }
         }
 
