@@ -148,6 +148,15 @@ namespace OutlookMagic.Tests
         }
 
         [Fact]
+        public void AnUnknownTypeFallsBackToMsg()
+        {
+            string destination = Destination();
+            Run(Source("enron.pst", "enron.pst"), destination, "DOC", true);
+
+            Assert.Equal(15, Files(Path.Combine(destination, "enron", "Personal folders", "lokay-m", "MLOKAY (Non-Privileged)", "Personal"), "*.msg").Length);
+        }
+
+        [Fact]
         public void AFolderWithNoPstEnds()
         {
             string output = Run(Source(), Destination(), "TXT", true);
