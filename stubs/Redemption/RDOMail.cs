@@ -309,7 +309,6 @@ namespace Redemption
                 case "START": return Time(0x820D);
                 case "STARTDATE": return Time(0x8104);
                 case "MESSAGECLASS": return MessageClass;
-                case "SUBJECT": return Subject;
             }
             throw new ArgumentException("Unknown property " + name + " in the search condition.");
         }

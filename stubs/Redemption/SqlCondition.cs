@@ -1,6 +1,6 @@
 // Stand-in for the Redemption library (not to be had here): evaluates a search folder's AsSQL on
-// each item. It knows what FrmMain builds: parentheses, AND, OR, NOT, =, <>, <, >, >=, <=,
-// IN (list), LIKE with % and _, IS [NOT] NULL; properties bare or in brackets; quoted literals,
+// each item. It knows what FrmMain builds: parentheses, AND, OR, =, <>, >=, <=, IN (list),
+// LIKE with % and _, IS NULL; properties bare or in brackets; quoted literals,
 // 'yyyy-MM-dd HH:mm:ss' for times. A property the item lacks is NULL and compares false.
 using System;
 using System.Collections.Generic;
@@ -11,7 +11,7 @@ namespace Redemption
 {
     internal class SqlCondition
     {
-        static readonly Regex Token = new Regex(@"\s*(?:'(?<s>(?:[^']|'')*)'|(?<o><>|>=|<=|[=<>(),])|\[(?<w>[^\]]+)\]|(?<w>[A-Za-z_][\w.]*))");
+        static readonly Regex Token = new Regex(@"\s*(?:'(?<s>(?:[^']|'')*)'|(?<o><>|>=|<=|[=(),])|\[(?<w>[^\]]+)\]|(?<w>[A-Za-z_][\w.]*))");
         readonly List<string> m_Tokens = new List<string>();
         readonly List<bool> m_IsLiteral = new List<bool>();
         int m_Position;
@@ -87,20 +87,16 @@ namespace Redemption
 
         bool And()
         {
-            bool result = Unary();
+            bool result = Operand();
             while (Next("AND"))
             {
-                result = Unary() & result;
+                result = Operand() & result;
             }
             return result;
         }
 
-        bool Unary()
+        bool Operand()
         {
-            if (Next("NOT"))
-            {
-                return !Unary();
-            }
             if (Next("("))
             {
                 bool result = Or();
@@ -115,9 +111,8 @@ namespace Redemption
             object left = m_Mail.Field(Take());
             if (Next("IS"))
             {
-                bool not = Next("NOT");
                 Expect("NULL");
-                return (left == null) != not;
+                return left == null;
             }
             if (Next("IN"))
             {
@@ -143,8 +138,6 @@ namespace Redemption
                 case "<>": return order != null && order != 0;
                 case ">=": return order >= 0;
                 case "<=": return order <= 0;
-                case ">": return order > 0;
-                case "<": return order < 0;
             }
             throw new FormatException("Unknown operator " + op + " in the search condition.");
         }
