@@ -54,7 +54,7 @@ namespace PrinoVex.Gadgets
                 dialog.Text = "Activate " + product;
                 dialog.ClientSize = new Size(340, 100);
                 dialog.FormBorderStyle = FormBorderStyle.FixedDialog;
-                dialog.StartPosition = FormStartPosition.CenterParent;
+                dialog.StartPosition = FormStartPosition.CenterScreen;
                 dialog.Controls.AddRange(new Control[] { new Label() { Text = "Licence key:", Location = new Point(12, 12), AutoSize = true }, txtKey, btnOK, btnCancel });
                 dialog.AcceptButton = btnOK;
                 dialog.CancelButton = btnCancel;
