@@ -63,7 +63,7 @@ namespace Redemption
         internal RDOPstStore(IntPtr file)
         {
             File = file;
-            IntPtr store = IntPtr.Zero, error = IntPtr.Zero;
+            IntPtr store = IntPtr.Zero, root = IntPtr.Zero, error = IntPtr.Zero;
             if (Pff.Ok(Pff.libpff_file_get_message_store(file, ref store, ref error), ref error))
             {
                 DisplayName = Pff.String(store, 0, 0x3001);
@@ -71,22 +71,15 @@ namespace Redemption
                 byte[] ipmEntryId = Pff.Binary(store, 0, 0x35E0);
                 if (ipmEntryId != null && ipmEntryId.Length >= 24)
                 {
-                    m_IPMRoot = Folder(BitConverter.ToUInt32(ipmEntryId, 20));
+                    root = Item(BitConverter.ToUInt32(ipmEntryId, 20));
                 }
             }
-            if (m_IPMRoot == null)
+            if (root == IntPtr.Zero)
             {
-                IntPtr root = IntPtr.Zero;
                 Pff.Ok(Pff.libpff_file_get_root_folder(file, ref root, ref error), ref error);
-                m_IPMRoot = new RDOFolder2(this, root, null);
             }
+            m_IPMRoot = new RDOFolder2(this, root, null);
             DisplayName = DisplayName ?? m_IPMRoot.Name;
-        }
-
-        RDOFolder2 Folder(uint identifier)
-        {
-            IntPtr item = IntPtr.Zero, error = IntPtr.Zero;
-            return Pff.Ok(Pff.libpff_file_get_item_by_identifier(File, identifier, ref item, ref error), ref error) ? new RDOFolder2(this, item, null) : null;
         }
 
         /// <summary>An item of the file by its identifier, or null.</summary>
