@@ -32,7 +32,8 @@ namespace OutlookMagic.Tests
                     FrmMain window = new FrmMain(args[0], args[1], args[2]);
                     foreach (string box in boxes)
                     {
-                        Dialogs.Field<ButtonBase>(window, box.TrimStart('!')).GetType().GetProperty("Checked").SetValue(Dialogs.Field<ButtonBase>(window, box.TrimStart('!')), !box.StartsWith("!"), null);
+                        ButtonBase control = Dialogs.Field<ButtonBase>(window, box.TrimStart('!'));
+                        control.GetType().GetProperty("Checked").SetValue(control, !box.StartsWith("!"), null);
                     }
                     if (from != to)
                     {
