@@ -85,26 +85,16 @@ namespace Redemption
         /// <summary>A string property of one record set, or null where the item lacks it.</summary>
         internal static string String(IntPtr item, int set, uint type)
         {
-            IntPtr error = IntPtr.Zero;
-            UIntPtr size;
-            if (!Ok(libpff_item_get_entry_value_utf8_string_size(item, set, type, out size, 0, ref error), ref error))
-            {
-                return null;
-            }
-            byte[] data = new byte[(int)size];
-            return Ok(libpff_item_get_entry_value_utf8_string(item, set, type, data, size, 0, ref error), ref error) ? Utf8(data) : null;
+            return Utf8(Bytes(item,
+                (IntPtr i, out UIntPtr size, ref IntPtr error) => libpff_item_get_entry_value_utf8_string_size(i, set, type, out size, 0, ref error),
+                (IntPtr i, byte[] value, UIntPtr size, ref IntPtr error) => libpff_item_get_entry_value_utf8_string(i, set, type, value, size, 0, ref error)));
         }
 
         internal static byte[] Binary(IntPtr item, int set, uint type)
         {
-            IntPtr error = IntPtr.Zero;
-            UIntPtr size;
-            if (!Ok(libpff_item_get_entry_value_binary_data_size(item, set, type, out size, 0, ref error), ref error))
-            {
-                return null;
-            }
-            byte[] data = new byte[(int)size];
-            return Ok(libpff_item_get_entry_value_binary_data(item, set, type, data, size, 0, ref error), ref error) ? data : null;
+            return Bytes(item,
+                (IntPtr i, out UIntPtr size, ref IntPtr error) => libpff_item_get_entry_value_binary_data_size(i, set, type, out size, 0, ref error),
+                (IntPtr i, byte[] value, UIntPtr size, ref IntPtr error) => libpff_item_get_entry_value_binary_data(i, set, type, value, size, 0, ref error));
         }
 
         /// <summary>A time property as local time, or null where the item lacks it.</summary>
