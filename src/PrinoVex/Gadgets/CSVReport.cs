@@ -41,6 +41,11 @@ namespace PrinoVex.Gadgets
                         val = val.Replace("%2F", "/");
                         val = val.Replace("%25", "%");
                         val = val.Replace("%5C", @"\");
+                        // A value holding a comma, quote or line break is quoted, its quotes doubled.
+                        if (val.IndexOfAny(new char[] { ',', '"', '\r', '\n' }) >= 0)
+                        {
+                            val = "\"" + val.Replace("\"", "\"\"") + "\"";
+                        }
                         _Writer.Write(val);
                     }
                     if (i < iColCount - 1)
