@@ -299,7 +299,7 @@ namespace QUARENOR.OutlookMagic
                 loadPST.RunWorkerCompleted += new RunWorkerCompletedEventHandler(loadPST_RunWorkerCompleted);
                 loadPST.RunWorkerAsync(txtBrowse.Text);
 
-                if (String.IsNullOrEmpty(txtDestination.Text) && String.IsNullOrEmpty(txtBrowse.Text))
+                if (!String.IsNullOrEmpty(txtDestination.Text) && !String.IsNullOrEmpty(txtBrowse.Text))
                 {
                     btnInitiate.Enabled = true;
                 }
