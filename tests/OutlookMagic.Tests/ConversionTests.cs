@@ -57,7 +57,7 @@ namespace OutlookMagic.Tests
         static readonly string Here = AppDomain.CurrentDomain.BaseDirectory;
 
         /// <summary>A source folder holding the named test files, each under its new name.</summary>
-        static string Source(params string[] files)
+        internal static string Source(params string[] files)
         {
             string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
             for (int i = 0; i < files.Length; i += 2)
@@ -84,7 +84,7 @@ namespace OutlookMagic.Tests
             return result;
         }
 
-        static string Destination()
+        internal static string Destination()
         {
             return Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
         }

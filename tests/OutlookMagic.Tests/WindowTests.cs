@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
+using System.Text;
 using System.Windows.Forms;
 using PrinoVex.Gadgets;
 using QUARENOR.OutlookMagic;
@@ -31,6 +33,36 @@ namespace OutlookMagic.Tests
             dialogs.Dispose();
         }
 
+        /// <summary>Clicks the button, then picks the folder in the folder browser that it opens.</summary>
+        void Pick(string button, string folder)
+        {
+            using (new Dialogs(form =>
+            {
+                Dialogs.Field<FolderBrowserDialog>(form, "owner").SelectedPath = folder;
+                return "OK";
+            }))
+            {
+                Dialogs.Field<Button>(m_Window, button).PerformClick();
+            }
+            while (Dialogs.Field<System.ComponentModel.BackgroundWorker>(m_Window, "loadPST").IsBusy)
+            {
+                Application.DoEvents();
+            }
+        }
+
+        [DllImport("libc")]
+        static extern int readlink(string path, byte[] buffer, int size);
+
+        static bool IsOpen(string file)
+        {
+            byte[] target = new byte[4096];
+            return Directory.GetFiles("/proc/self/fd").Any(fd =>
+            {
+                int length = readlink(fd, target, target.Length);
+                return length > 0 && Encoding.UTF8.GetString(target, 0, length) == file;
+            });
+        }
+
         static string LogOf(string stub)
         {
             string log = Path.Combine(Environment.GetEnvironmentVariable("TMPDIR") ?? "/tmp", stub + ".log");
@@ -42,6 +74,33 @@ namespace OutlookMagic.Tests
         {
             Assert.Equal("QUARENOR Outlook Magic Demo v3.1", m_Window.Text);
             Assert.False(Dialogs.Field<Button>(m_Window, "btnInitiate").Enabled);
+        }
+
+        [Fact]
+        public void SourceAfterDestinationEnablesInitiateAndTheRunEndsWithCloseEnabled()
+        {
+            string source = ConversionTests.Source("enron.pst", "enron.pst"), destination = ConversionTests.Destination();
+            Pick("btnDestBrowse", destination);
+            Pick("btnBrowse", source);
+            Assert.True(Dialogs.Field<Button>(m_Window, "btnInitiate").Enabled);
+
+            // E-mails saved as vCards: nothing is converted, yet the run ends.
+            Dialogs.Field<RadioButton>(m_Window, "rbVCF").Checked = true;
+            Button close = Dialogs.Field<Button>(m_Window, "btnClose");
+            DateTime end = DateTime.Now.AddMinutes(1);
+            using (new Dialogs(form => "OK"))
+            {
+                Dialogs.Field<Button>(m_Window, "btnInitiate").PerformClick();
+                while (!close.Enabled && DateTime.Now < end)
+                {
+                    Application.DoEvents();
+                }
+            }
+
+            Assert.True(close.Enabled);
+            Assert.Equal("Done", Dialogs.Field<System.Data.DataTable>(m_Window, "m_PSTFileTable").Rows[0]["Status"]);
+            Assert.StartsWith(destination, Dialogs.Field<Label>(m_Window, "lblblocapath").Text);
+            Assert.False(IsOpen(Path.Combine(source, "enron.pst")));
         }
 
         [Fact]

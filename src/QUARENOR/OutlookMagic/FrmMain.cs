@@ -572,13 +572,14 @@ namespace QUARENOR.OutlookMagic
                     convertForANSIPST(rdoSession, rdoStore, (Redemption.RDOFolder2)rdoStore.IPMRootFolder, pstDirPath, pstFilePath, ref count);
                     updatePSTStatus(pstFilePath, "Done");
                 }
-                m_PSTDoneCount++;
+                rdoSession.Logoff();
+                Interlocked.Increment(ref m_PSTDoneCount);
             }
             catch (Exception ex)
             {
                 updatePSTStatus(pstFilePath, ex.Message);
                 updatePSTStatus(pstFilePath, "Error");
-                m_PSTDoneCount++;
+                Interlocked.Increment(ref m_PSTDoneCount);
             }
             finally
             {
@@ -935,7 +936,7 @@ namespace QUARENOR.OutlookMagic
                     (!rdoRootFolder.FolderPath.ToUpper().Contains("DELETED ITEMS"))
                     && (!rdoRootFolder.FolderPath.ToUpper().Contains("SENT ITEMS")))
                 {
-                    m_TotalItems += rdoRootFolder.Items.Count;
+                    lock (m_LockObject) { m_TotalItems += rdoRootFolder.Items.Count; }
                         // Create the TEMP Directory Folder
                         string tempFolderPath = pstDirPath + rdoRootFolder.FolderPath;
                         tempFolderPath = getFolderName(tempFolderPath, false);
@@ -957,7 +958,7 @@ namespace QUARENOR.OutlookMagic
                             continue;
                         }
 
-                        m_TotalItems += rdoFolder.Items.Count;
+                        lock (m_LockObject) { m_TotalItems += rdoFolder.Items.Count; }
 
                         // The following snippet is to create the Directory.
                         string tempFolderPath = pstDirPath + rdoFolder.FolderPath;
@@ -1190,12 +1191,12 @@ namespace QUARENOR.OutlookMagic
 
                 if (m_DeletedItems && rdoFolder.FolderPath.Contains("Deleted Items"))
                 {
-                    m_TotalItems--;
+                    lock (m_LockObject) { m_TotalItems--; }
                     continue;
                 }
                 else if (m_SentItems && rdoFolder.Name.ToUpper() == "SENT ITEMS")
                 {
-                    m_TotalItems--;
+                    lock (m_LockObject) { m_TotalItems--; }
                     continue;
                 }
                 else if (isDateFilter(mailItem))
@@ -1471,12 +1472,12 @@ namespace QUARENOR.OutlookMagic
 
                 if (m_DeletedItems && rdoFolder.FolderPath.Contains("Deleted Items"))
                 {
-                    m_TotalItems--;
+                    lock (m_LockObject) { m_TotalItems--; }
                     continue;
                 }
                 else if (m_SentItems && rdoFolder.Name.ToUpper() == "SENT ITEMS")
                 {
-                    m_TotalItems--;
+                    lock (m_LockObject) { m_TotalItems--; }
                     continue;
                 }
 
@@ -1930,11 +1931,11 @@ namespace QUARENOR.OutlookMagic
             lock (m_LockObject) { userGrid.DataSource = m_PSTFileTable.Copy(); }
             float progVal = (((float)m_TotalDone) / m_TotalItems) * 100;
             int i = (int)progVal;
-            if (i >= 0 && i < 100)
+            if (i >= 0 && i < 100 && m_PSTDoneCount < m_PSTFileTable.Rows.Count)
             {
                 progressBar.Value = i;
             }
-            else if (i >= 100)
+            else if (m_PSTDoneCount == m_PSTFileTable.Rows.Count)
             {
                 progressBar.Visible = false;
                 progressBar.Value = 100;
