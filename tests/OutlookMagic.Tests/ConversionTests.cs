@@ -149,6 +149,16 @@ namespace OutlookMagic.Tests
         }
 
         [Fact]
+        public void FilterMovesEveryTypeIntoTheFolderTree()
+        {
+            string destination = Destination();
+            Run(Source("enron.pst", "enron.pst"), destination, "EML", false, "true");
+
+            Assert.NotEmpty(Files(Path.Combine(destination, "Personal folders"), "*.eml"));
+            Assert.Empty(Files(Directory.GetDirectories(destination, "enron_*").Single(), "*.eml"));
+        }
+
+        [Fact]
         public void AnUnknownTypeFallsBackToMsg()
         {
             string destination = Destination();

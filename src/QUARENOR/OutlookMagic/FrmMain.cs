@@ -855,7 +855,6 @@ namespace QUARENOR.OutlookMagic
 								else
 								{
 									tempFilePath = getFileName(tempFolderPath, fileName, count, ".txt");
-									tempFilePath = tempFilePath + ".txt";
 									mailItem.SaveAs(tempFilePath, Redemption.rdoSaveAsType.olTXT);
 									isConvert = true;
 									string dir = getFolderName(rdoFolder.FolderPath, false);
@@ -1228,6 +1227,7 @@ namespace QUARENOR.OutlookMagic
                                         if (rCon != null)
                                         {
                                             rCon.SaveAs(tempFilePath, Redemption.rdoSaveAsType.olVCard);
+                                            m_clsWin32.MoveMSG(tempFilePath, m_DestinationPath, rdoFolder.FolderPath);
                                         }
                                     }
                                     isConvert = true;
@@ -1241,6 +1241,7 @@ namespace QUARENOR.OutlookMagic
                                     tempFilePath = getFileName(tempFolderPath, mailItem.Subject, count, ".vcf");
                                     mailItem.SaveAs(tempFilePath, Redemption.rdoSaveAsType.olVCard);
                                     isConvert = true;
+                                    m_clsWin32.MoveMSG(tempFilePath, m_DestinationPath, rdoFolder.FolderPath);
                                 }
                                 break;
                             case "IPM.Appointment":
@@ -1250,6 +1251,7 @@ namespace QUARENOR.OutlookMagic
                                     tempFilePath = getFileName(tempFolderPath, mailItem.Subject, count, ".vcs");
                                     mailItem.SaveAs(tempFilePath, Redemption.rdoSaveAsType.olVCal);
                                     isConvert = true;
+                                    m_clsWin32.MoveMSG(tempFilePath, m_DestinationPath, rdoFolder.FolderPath);
                                 }
                                 break;
                             default:
@@ -1273,6 +1275,7 @@ namespace QUARENOR.OutlookMagic
                                         tempFilePath = getFileName(tempFolderPath, fileName, count, ".msg");
                                         mailItem.SaveAs(tempFilePath, Redemption.rdoSaveAsType.olMSG);
                                         isConvert = true;
+                                        m_clsWin32.MoveMSG(tempFilePath, m_DestinationPath, rdoFolder.FolderPath);
                                     }
                                     else if (rbEML.Checked)
                                     {
@@ -1280,6 +1283,7 @@ namespace QUARENOR.OutlookMagic
                                         tempFilePath = getFileName(tempFolderPath, fileName, count, ".eml");
                                         mailItem.SaveAs(tempFilePath, Redemption.rdoSaveAsType.olRFC822);
                                         isConvert = true;
+                                        m_clsWin32.MoveMSG(tempFilePath, m_DestinationPath, rdoFolder.FolderPath);
                                     }
                                     else if (rbHTML.Checked)
                                     {
@@ -1305,6 +1309,7 @@ namespace QUARENOR.OutlookMagic
                                             tempFilePath = getFileName(tempFolderPath, fileSubject, count, ".html");
                                             mailItem.SaveAs(tempFilePath, Redemption.rdoSaveAsType.olHTML);
                                             isConvert = true;
+                                            m_clsWin32.MoveMSG(tempFilePath, m_DestinationPath, rdoFolder.FolderPath);
                                         }
                                     }
                                     else if (rbMHT.Checked)
@@ -1331,6 +1336,7 @@ namespace QUARENOR.OutlookMagic
                                             tempFilePath = getFileName(tempFolderPath, fileSubject, count, ".mht");
                                             mailItem.SaveAs(tempFilePath, Redemption.rdoSaveAsType.olMHTML);
                                             isConvert = true;
+                                            m_clsWin32.MoveMSG(tempFilePath, m_DestinationPath, rdoFolder.FolderPath);
                                         }
                                     }
                                     else if (rbRTF.Checked)
@@ -1357,6 +1363,7 @@ namespace QUARENOR.OutlookMagic
                                             tempFilePath = getFileName(tempFolderPath, fileSubject, count, ".rtf");
                                             mailItem.SaveAs(tempFilePath, Redemption.rdoSaveAsType.olRTF);
                                             isConvert = true;
+                                            m_clsWin32.MoveMSG(tempFilePath, m_DestinationPath, rdoFolder.FolderPath);
                                         }
                                     }
                                     else if (rbTXT.Checked)
@@ -1381,9 +1388,9 @@ namespace QUARENOR.OutlookMagic
                                                 fileSubject = mailItem.Subject;
                                             }
                                             tempFilePath = getFileName(tempFolderPath, fileSubject, count, ".txt");
-                                            tempFilePath = tempFilePath + ".txt";
                                             mailItem.SaveAs(tempFilePath, Redemption.rdoSaveAsType.olTXT);
                                             isConvert = true;
+                                            m_clsWin32.MoveMSG(tempFilePath, m_DestinationPath, rdoFolder.FolderPath);
                                         }
                                     }
                                 }
@@ -1505,6 +1512,7 @@ namespace QUARENOR.OutlookMagic
                                     if (rCon != null)
                                     {
                                         rCon.SaveAs(tempFilePath, Redemption.rdoSaveAsType.olVCard);
+                                        m_clsWin32.MoveMSG(tempFilePath, m_DestinationPath, rdoFolder.FolderPath);
                                     }
                                 }
                                 isConvert = true;
@@ -1518,6 +1526,7 @@ namespace QUARENOR.OutlookMagic
                                 tempFilePath = getFileName(tempFolderPath, mailItem.Subject, count, ".vcf");
                                 mailItem.SaveAs(tempFilePath, Redemption.rdoSaveAsType.olVCard);
                                 isConvert = true;
+                                m_clsWin32.MoveMSG(tempFilePath, m_DestinationPath, rdoFolder.FolderPath);
                             }
                             break;
                         case "IPM.Appointment":
@@ -1527,6 +1536,7 @@ namespace QUARENOR.OutlookMagic
                                 tempFilePath = getFileName(tempFolderPath, mailItem.Subject, count, ".vcs");
                                 mailItem.SaveAs(tempFilePath, Redemption.rdoSaveAsType.olVCal);
                                 isConvert = true;
+                                m_clsWin32.MoveMSG(tempFilePath, m_DestinationPath, rdoFolder.FolderPath);
                             }
                             break;
                         default:
@@ -1575,6 +1585,7 @@ namespace QUARENOR.OutlookMagic
                                     tempFilePath = getFileName(tempFolderPath, fileName, count, ".eml");
                                     mailItem.SaveAs(tempFilePath, Redemption.rdoSaveAsType.olRFC822);
                                     isConvert = true;
+                                    m_clsWin32.MoveMSG(tempFilePath, m_DestinationPath, rdoFolder.FolderPath);
                                 }
                                 else if (rbHTML.Checked)
                                 {
@@ -1589,6 +1600,7 @@ namespace QUARENOR.OutlookMagic
                                         tempFilePath = getFileName(tempFolderPath, fileName, count, ".html");
                                         mailItem.SaveAs(tempFilePath, Redemption.rdoSaveAsType.olHTML);
                                         isConvert = true;
+                                        m_clsWin32.MoveMSG(tempFilePath, m_DestinationPath, rdoFolder.FolderPath);
                                     }
                                 }
                                 else if (rbMHT.Checked)
@@ -1604,6 +1616,7 @@ namespace QUARENOR.OutlookMagic
                                         tempFilePath = getFileName(tempFolderPath, fileName, count, ".mht");
                                         mailItem.SaveAs(tempFilePath, Redemption.rdoSaveAsType.olMHTML);
                                         isConvert = true;
+                                        m_clsWin32.MoveMSG(tempFilePath, m_DestinationPath, rdoFolder.FolderPath);
                                     }
                                 }
                                 else if (rbRTF.Checked)
@@ -1619,6 +1632,7 @@ namespace QUARENOR.OutlookMagic
                                         tempFilePath = getFileName(tempFolderPath, fileName, count, ".rtf");
                                         mailItem.SaveAs(tempFilePath, Redemption.rdoSaveAsType.olRTF);
                                         isConvert = true;
+                                        m_clsWin32.MoveMSG(tempFilePath, m_DestinationPath, rdoFolder.FolderPath);
                                     }
 
                                 }
@@ -1633,9 +1647,9 @@ namespace QUARENOR.OutlookMagic
                                     else
                                     {
                                         tempFilePath = getFileName(tempFolderPath, fileName, count, ".txt");
-                                        tempFilePath = tempFilePath + ".txt";
                                         mailItem.SaveAs(tempFilePath, Redemption.rdoSaveAsType.olTXT);
                                         isConvert = true;
+                                        m_clsWin32.MoveMSG(tempFilePath, m_DestinationPath, rdoFolder.FolderPath);
                                     }
                                 }
                             }
