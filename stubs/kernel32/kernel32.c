@@ -1,8 +1,9 @@
 /*
  * Stand-in for the two kernel32 calls that clsWin32 makes, CreateDirectoryW and MoveFile, which
  * Mono lacks off Windows; App.config maps kernel32.dll to this libkernel32.so there.
- * Each takes the UTF-16 path, drops the \\?\ prefix, turns backslashes into slashes and answers
- * false (0) when the folder cannot be made or the file cannot be moved, as kernel32 does.
+ * Each takes the UTF-16 path, drops the \\?\ prefix (\\?\UNC\server\share becomes //server/share),
+ * turns backslashes into slashes and answers false (0) when the folder cannot be made or the file
+ * cannot be moved, as kernel32 does.
  */
 #include <errno.h>
 #include <stdint.h>
@@ -28,7 +29,8 @@ static char *to_path(const uint16_t *w)
         else { p[o++] = 0xF0 | c >> 18; p[o++] = 0x80 | (c >> 12 & 0x3F); p[o++] = 0x80 | (c >> 6 & 0x3F); p[o++] = 0x80 | (c & 0x3F); }
     }
     p[o] = 0;
-    if (strncmp(p, "//?/", 4) == 0) memmove(p, p + 4, o - 3);
+    if (strncmp(p, "//?/UNC/", 8) == 0) memmove(p + 1, p + 7, o - 6);
+    else if (strncmp(p, "//?/", 4) == 0) memmove(p, p + 4, o - 3);
     return p;
 }
 

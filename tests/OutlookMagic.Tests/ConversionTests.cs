@@ -69,7 +69,7 @@ namespace OutlookMagic.Tests
 
         static string Run(string source, string destination, string type, bool viaMain, string filter = "false", string[] boxes = null, DateTime from = default(DateTime), DateTime to = default(DateTime))
         {
-            string config = Path.Combine(destination, "OutlookMagic.exe.config");
+            string config = Path.Combine(Destination(), "OutlookMagic.exe.config");
             File.WriteAllText(config, File.ReadAllText(Path.Combine(Here, "OutlookMagic.exe.config")).Replace("\"Filter\" value=\"false\"", "\"Filter\" value=\"" + filter + "\""));
             AppDomain domain = AppDomain.CreateDomain("OutlookMagic", null, new AppDomainSetup() { ApplicationBase = Here, ConfigurationFile = config });
             string result = null;
@@ -108,6 +108,16 @@ namespace OutlookMagic.Tests
             MimeKit.MimeMessage trip = MimeKit.MimeMessage.Load(Path.Combine(personal, "TRIP INFO_1.eml"));
             Assert.Equal("cbulf@oneok.com", trip.From.Mailboxes.Single().Address);
             Assert.Equal(2, trip.Attachments.Count());
+        }
+
+        [Fact]
+        public void CommandLineMovesIntoADestinationGivenAsANetworkShare()
+        {
+            string destination = Destination();
+            // \\tmp\<folder> is the share's form of /tmp/<folder> here.
+            Run(Source("enron.pst", "enron.pst"), "\\" + destination.Replace('/', '\\'), "EML", true);
+
+            Assert.Equal(15, Files(Path.Combine(destination, "Personal folders", "lokay-m", "MLOKAY (Non-Privileged)", "Personal"), "*.eml").Length);
         }
 
         [Fact]

@@ -71,7 +71,12 @@ namespace QUARENOR.OutlookMagic
                         else
                         {
                             // Each non-empty segment is appended after a backslash, so "C:\a\b"
-                            // creates \\?\C:, \\?\C:\a and \\?\C:\a\b in that order.
+                            // creates \\?\C:, \\?\C:\a and \\?\C:\a\b in that order; a share
+                            // "\\server\share\a" takes the UNC form, \\?\UNC\server\share\a.
+                            if (p_folderPath.StartsWith("\\\\"))
+                            {
+                                _path = _path + "\\UNC";
+                            }
                             for (int i = 0; i < str.Length; i++)
                             {
                                 if (str[i] != "")
@@ -121,9 +126,9 @@ namespace QUARENOR.OutlookMagic
             String new_location_destination = m_Path + "\\" + _filename;
 
             // Doubled separators are collapsed because a \\?\ path is passed on without
-            // normalization.
+            // normalization; a share path, left with one leading backslash, takes the UNC form.
             p_TempFilePath = p_TempFilePath.Replace("\\\\", "\\");
-            String orgi = "\\\\?\\" + p_TempFilePath;
+            String orgi = (p_TempFilePath.StartsWith("\\") ? "\\\\?\\UNC" : "\\\\?\\") + p_TempFilePath;
 
             // A failed move is only logged; the file stays at its source and the caller is not
             // told.
