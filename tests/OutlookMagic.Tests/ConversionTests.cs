@@ -178,11 +178,13 @@ namespace OutlookMagic.Tests
         }
 
         [Fact]
-        public void AFolderWithNoPstEnds()
+        public void AFolderWithNoPstOrNoFolderEnds()
         {
             string output = Run(Source(), Destination(), "TXT", true);
+            string missing = Run(Path.Combine(Source(), "missing"), Destination(), "TXT", true);
 
             Assert.Equal("Conversion Starts" + Environment.NewLine + "Conversion Ends" + Environment.NewLine, output);
+            Assert.Equal(output, missing);
         }
 
         [Fact]

@@ -296,6 +296,7 @@ namespace QUARENOR.OutlookMagic
                 }
 				calculateTimer.Enabled = true;
 				timerError.Enabled = true;
+                loadPST.RunWorkerCompleted -= new RunWorkerCompletedEventHandler(loadPST_RunWorkerCompleted);
                 loadPST.RunWorkerCompleted += new RunWorkerCompletedEventHandler(loadPST_RunWorkerCompleted);
                 loadPST.RunWorkerAsync(txtBrowse.Text);
 
@@ -343,11 +344,14 @@ namespace QUARENOR.OutlookMagic
         /// Date Created        :: 12 Sep 2007
         private void loadPST_DoWork(object sender, System.ComponentModel.DoWorkEventArgs e)
         {
-            m_PSTFileTable = new DataTable();
-            m_PSTFileTable.Columns.Add("FileName", typeof(string));
-            m_PSTFileTable.Columns.Add("FilePath", typeof(string));
-            m_PSTFileTable.Columns.Add("Status", typeof(string));
-            m_PSTFileTable.Columns.Add("ItemCount", typeof(string));
+            lock (m_LockObject)
+            {
+                m_PSTFileTable = new DataTable();
+                m_PSTFileTable.Columns.Add("FileName", typeof(string));
+                m_PSTFileTable.Columns.Add("FilePath", typeof(string));
+                m_PSTFileTable.Columns.Add("Status", typeof(string));
+                m_PSTFileTable.Columns.Add("ItemCount", typeof(string));
+            }
 
             string basePath = e.Argument as string;
             string[] pstFiles = null;
@@ -371,20 +375,26 @@ namespace QUARENOR.OutlookMagic
                 }
 
                 DataRow tableRow;
-                foreach (string pstFilePath in pstFiles)
+                lock (m_LockObject)
                 {
-                    tableRow = m_PSTFileTable.NewRow();
-                    tableRow[0] = Path.GetFileNameWithoutExtension(pstFilePath);
-                    tableRow[1] = pstFilePath;
-                    m_PSTFileTable.Rows.Add(tableRow);
+                    foreach (string pstFilePath in pstFiles)
+                    {
+                        tableRow = m_PSTFileTable.NewRow();
+                        tableRow[0] = Path.GetFileNameWithoutExtension(pstFilePath);
+                        tableRow[1] = pstFilePath;
+                        m_PSTFileTable.Rows.Add(tableRow);
+                    }
                 }
-                m_AllPSTFilesLoaded = true;
             }
             catch (Exception ex)
             {
 
                 m_LogFile.Error("Error in retrieving PST Files. " + ex.Message);
                 m_LogFile.Error("Selected Path:" + basePath);
+            }
+            finally
+            {
+                m_AllPSTFilesLoaded = true;
             }
         }
 
@@ -2050,6 +2060,7 @@ namespace QUARENOR.OutlookMagic
             m_SubFolders = chkSubFolders.Checked;
             if (m_PSTFileTable != null && m_PSTFileTable.Rows.Count > 0)
             {
+                loadPST.RunWorkerCompleted -= new RunWorkerCompletedEventHandler(loadPST_RunWorkerCompleted);
                 loadPST.RunWorkerCompleted += new RunWorkerCompletedEventHandler(loadPST_RunWorkerCompleted);
                 loadPST.RunWorkerAsync(txtBrowse.Text);
             }
@@ -2169,8 +2180,12 @@ namespace QUARENOR.OutlookMagic
         }
 		private void calculateTimer_Tick(object sender, EventArgs e)
 		{
-			userGrid.DataSource = m_PSTFileTable;
-			lblPSTCount.Text = m_PSTFileTable.Rows.Count.ToString();
+			lock (m_LockObject)
+			{
+				if (m_PSTFileTable == null) { return; }
+				userGrid.DataSource = m_PSTFileTable.Copy();
+				lblPSTCount.Text = m_PSTFileTable.Rows.Count.ToString();
+			}
 		}
 
 		private void linkLabel1_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
