@@ -159,11 +159,46 @@ namespace OutlookMagic.Tests
         {
             string registered = LogOf("regsvr32");
             Assert.True(Dialogs.Field<ToolStripMenuItem>(m_Window, "dllRegisterToolStripMenuItem").Available);
+            // The program's folder is the test host's here: the stand-in DLL is put there, as beside OutlookMagic.exe.
+            string dll = Path.Combine(Application.StartupPath, "Redemption.dll");
+            bool copied = !File.Exists(dll);
+            if (copied)
+            {
+                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Redemption.dll"), dll);
+            }
             Dialogs dialogs = new Dialogs(form => "OK");
-            Click("dllRegisterToolStripMenuItem", dialogs);
+            try
+            {
+                Click("dllRegisterToolStripMenuItem", dialogs);
+            }
+            finally
+            {
+                if (copied)
+                {
+                    File.Delete(dll);
+                }
+            }
 
-            Assert.Equal("/s " + Path.Combine(Application.StartupPath, "Redemption.dll"), LogOf("regsvr32").Substring(registered.Length).Trim());
+            Assert.Equal("/s " + dll, LogOf("regsvr32").Substring(registered.Length).Trim());
             Assert.Contains("The Pre-Requisite components are installed.", dialogs.Said.Single());
+        }
+
+        [Fact]
+        public void DllRegisterSaysSoWhenRegsvr32IsMissing()
+        {
+            string path = Environment.GetEnvironmentVariable("PATH");
+            Environment.SetEnvironmentVariable("PATH", "/usr/bin:/bin");
+            Dialogs dialogs = new Dialogs(form => "OK");
+            try
+            {
+                Click("dllRegisterToolStripMenuItem", dialogs);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PATH", path);
+            }
+
+            Assert.Contains("The Pre-Requisite components could not be installed.", dialogs.Said.Single());
         }
 
         [Fact]

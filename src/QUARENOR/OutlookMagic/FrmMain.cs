@@ -2122,14 +2122,20 @@ namespace QUARENOR.OutlookMagic
         /// Output Parameter    :: None
         private void dllRegisterToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            loadDLL();
-            Util.ShowAlert("QUARENOR", "QUARENOR Outlook Magic v3.1.0.0", "The Pre-Requisite components are installed.", Choice.OK, IconType.INFORMATION);		
+            if (loadDLL())
+            {
+                Util.ShowAlert("QUARENOR", "QUARENOR Outlook Magic v3.1.0.0", "The Pre-Requisite components are installed.", Choice.OK, IconType.INFORMATION);		
+            }
+            else
+            {
+                Util.ShowAlert("QUARENOR", "QUARENOR Outlook Magic v3.1.0.0", "The Pre-Requisite components could not be installed.", Choice.OK, IconType.INFORMATION);
+            }
         }
 
         /// Desc     :: Loads the DLL to Register it
         /// Input Parameter     :: None
-        /// Output Parameter    :: None
-        private void loadDLL()
+        /// Output Parameter    :: Whether regsvr32 registered it
+        private bool loadDLL()
         {
             try
             {
@@ -2145,12 +2151,15 @@ namespace QUARENOR.OutlookMagic
 				_proc.StartInfo.RedirectStandardOutput = true;
 				_proc.Start();
 				_proc.WaitForExit();
+				bool registered = _proc.ExitCode == 0;
 				_proc.Close();
+				return registered;
             }
             catch (Exception ex)
             {
                 m_LogFile.Error("FrmMain (loadDLL)-> " + ex.Message);
             }
+            return false;
         }
 
         private void FrmMain_FormClosing_1(object sender, FormClosingEventArgs e)
