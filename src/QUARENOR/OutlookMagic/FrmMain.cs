@@ -619,8 +619,10 @@ namespace QUARENOR.OutlookMagic
 						RDOFolder rfolder = rdoStore.IPMRootFolder.Folders[i];
 						itemCount = RecursiveFldrCall(rdoStore,rfolder, pstFilePath, tempDirPath, rdoSession,pstName);
 					}
-					catch
+					catch (Exception ex)
 					{
+						itemCount = 0;
+						m_LogFile.Error("FrmMain (convertForUnicodePSTEx)-> " + ex.Message);
 					}
 					totalCntDone += itemCount;
 				}
