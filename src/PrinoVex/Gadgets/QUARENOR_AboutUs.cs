@@ -50,6 +50,7 @@ namespace PrinoVex.Gadgets
                 p.StartInfo.FileName = "iexplore";
                 p.StartInfo.Arguments = ProductWebsite.Text;
                 p.Start();
+                p.Dispose();
             }
             catch (Exception ex)
             {
@@ -68,6 +69,7 @@ namespace PrinoVex.Gadgets
                 p.StartInfo.FileName = "iexplore";
                 p.StartInfo.Arguments = "http://messenger.providesupport.com/messenger/xpress.html";
                 p.Start();
+                p.Dispose();
             }
             catch (Exception ex)
             {
