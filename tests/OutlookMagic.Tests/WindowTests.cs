@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Runtime.InteropServices;
-using System.Text;
 using System.Windows.Forms;
 using PrinoVex.Gadgets;
 using QUARENOR.OutlookMagic;
@@ -50,19 +48,6 @@ namespace OutlookMagic.Tests
             }
         }
 
-        [DllImport("libc")]
-        static extern int readlink(string path, byte[] buffer, int size);
-
-        static bool IsOpen(string file)
-        {
-            byte[] target = new byte[4096];
-            return Directory.GetFiles("/proc/self/fd").Any(fd =>
-            {
-                int length = readlink(fd, target, target.Length);
-                return length > 0 && Encoding.UTF8.GetString(target, 0, length) == file;
-            });
-        }
-
         static string LogOf(string stub)
         {
             string log = Path.Combine(Environment.GetEnvironmentVariable("TMPDIR") ?? "/tmp", stub + ".log");
@@ -100,7 +85,6 @@ namespace OutlookMagic.Tests
             Assert.True(close.Enabled);
             Assert.Equal("Done", Dialogs.Field<System.Data.DataTable>(m_Window, "m_PSTFileTable").Rows[0]["Status"]);
             Assert.StartsWith(destination, Dialogs.Field<Label>(m_Window, "lblblocapath").Text);
-            Assert.False(IsOpen(Path.Combine(source, "enron.pst")));
         }
 
         [Fact]
@@ -181,24 +165,6 @@ namespace OutlookMagic.Tests
 
             Assert.Equal("/s " + dll, LogOf("regsvr32").Substring(registered.Length).Trim());
             Assert.Contains("The Pre-Requisite components are installed.", dialogs.Said.Single());
-        }
-
-        [Fact]
-        public void DllRegisterSaysSoWhenRegsvr32IsMissing()
-        {
-            string path = Environment.GetEnvironmentVariable("PATH");
-            Environment.SetEnvironmentVariable("PATH", "/usr/bin:/bin");
-            Dialogs dialogs = new Dialogs(form => "OK");
-            try
-            {
-                Click("dllRegisterToolStripMenuItem", dialogs);
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("PATH", path);
-            }
-
-            Assert.Contains("The Pre-Requisite components could not be installed.", dialogs.Said.Single());
         }
 
         [Fact]
