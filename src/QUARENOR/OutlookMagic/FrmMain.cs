@@ -2124,14 +2124,8 @@ namespace QUARENOR.OutlookMagic
         /// Output Parameter    :: None
         private void dllRegisterToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            if (loadDLL())
-            {
-                Util.ShowAlert("QUARENOR", "QUARENOR Outlook Magic v3.1.0.0", "The Pre-Requisite components are installed.", Choice.OK, IconType.INFORMATION);		
-            }
-            else
-            {
-                Util.ShowAlert("QUARENOR", "QUARENOR Outlook Magic v3.1.0.0", "The Pre-Requisite components could not be installed.", Choice.OK, IconType.INFORMATION);
-            }
+            string answer = loadDLL() ? "The Pre-Requisite components are installed." : "The Pre-Requisite components could not be installed.";
+            Util.ShowAlert("QUARENOR", "QUARENOR Outlook Magic v3.1.0.0", answer, Choice.OK, IconType.INFORMATION);		
         }
 
         /// Desc     :: Loads the DLL to Register it
