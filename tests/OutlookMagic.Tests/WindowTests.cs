@@ -84,7 +84,7 @@ namespace OutlookMagic.Tests
 
             Assert.True(close.Enabled);
             Assert.Equal("Done", Dialogs.Field<System.Data.DataTable>(m_Window, "m_PSTFileTable").Rows[0]["Status"]);
-            Assert.StartsWith(destination, Dialogs.Field<Label>(m_Window, "lblblocapath").Text);
+            Assert.StartsWith(destination, Dialogs.Field<Label>(m_Window, "lblLocationPath").Text);
         }
 
         [Fact]

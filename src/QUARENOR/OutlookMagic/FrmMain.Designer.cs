@@ -18,9 +18,9 @@ namespace QUARENOR.OutlookMagic
 			this.openToolStripMenuItem = new ToolStripMenuItem("&Open...");
 			this.activateToolStripMenuItem = new ToolStripMenuItem("&Activate...");
 			this.dllRegisterToolStripMenuItem = new ToolStripMenuItem("&DLL Register") { Visible = false };
-			this.exitToolStripMenuItem1 = new ToolStripMenuItem("E&xit");
+			this.exitToolStripMenuItem = new ToolStripMenuItem("E&xit");
 			this.actionsToolStripMenuItem = new ToolStripMenuItem("&Actions");
-			this.actionsToolStripMenuItem.DropDownItems.AddRange(new ToolStripItem[] { this.openToolStripMenuItem, this.activateToolStripMenuItem, this.dllRegisterToolStripMenuItem, this.exitToolStripMenuItem1 });
+			this.actionsToolStripMenuItem.DropDownItems.AddRange(new ToolStripItem[] { this.openToolStripMenuItem, this.activateToolStripMenuItem, this.dllRegisterToolStripMenuItem, this.exitToolStripMenuItem });
 			this.helpContentsToolStripMenuItem = new ToolStripMenuItem("&Help Contents");
 			this.aboutUsToolStripMenuItem = new ToolStripMenuItem("About &Us");
 			this.helpToolStripMenuItem = new ToolStripMenuItem("&Help");
@@ -100,9 +100,9 @@ namespace QUARENOR.OutlookMagic
 			this.panel6.Controls.AddRange(new Control[] { this.label8, this.progressBar, this.lblPercent });
 
 			this.lblLocator = new Label() { Text = "Files saved in:", Location = new Point(8, 6), AutoSize = true, Visible = false };
-			this.lblblocapath = new Label() { Location = new Point(110, 6), Size = new Size(620, 16), Visible = false };
+			this.lblLocationPath = new Label() { Location = new Point(110, 6), Size = new Size(620, 16), Visible = false };
 			this.panel3 = new Panel() { Location = new Point(4, 508), Size = new Size(736, 26) };
-			this.panel3.Controls.AddRange(new Control[] { this.lblLocator, this.lblblocapath });
+			this.panel3.Controls.AddRange(new Control[] { this.lblLocator, this.lblLocationPath });
 
 			this.label10 = new Label() { Text = "Pick the source folder and the destination, then Initiate.", Location = new Point(8, 12), AutoSize = true };
 			this.btnInitiate = new Button() { Text = "Initiate", Location = new Point(546, 6), Size = new Size(90, 28), Enabled = false };
@@ -122,10 +122,10 @@ namespace QUARENOR.OutlookMagic
 			this.timerError = new Timer(this.components);
 
 			// Handlers
-			this.openToolStripMenuItem.Click += new System.EventHandler(this.exitToolStripMenuItem_Click);
+			this.openToolStripMenuItem.Click += new System.EventHandler(this.openToolStripMenuItem_Click);
 			this.activateToolStripMenuItem.Click += new System.EventHandler(this.activateToolStripMenuItem_Click);
 			this.dllRegisterToolStripMenuItem.Click += new System.EventHandler(this.dllRegisterToolStripMenuItem_Click);
-			this.exitToolStripMenuItem1.Click += new System.EventHandler(this.exitToolStripMenuItem1_Click);
+			this.exitToolStripMenuItem.Click += new System.EventHandler(this.exitToolStripMenuItem_Click);
 			this.helpContentsToolStripMenuItem.Click += new System.EventHandler(this.helpContentsToolStripMenuItem_Click);
 			this.aboutUsToolStripMenuItem.Click += new System.EventHandler(this.aboutUsToolStripMenuItem_Click);
 			this.btnBrowse.Click += new System.EventHandler(this.btnBrowse_Click);

@@ -108,11 +108,11 @@ namespace QUARENOR.OutlookMagic
 		private System.Windows.Forms.RadioButton rbDefault;
 		private System.Windows.Forms.Panel panel10;
 		private System.Windows.Forms.Label label10;
-		private System.Windows.Forms.ToolStripMenuItem exitToolStripMenuItem1;
+		private System.Windows.Forms.ToolStripMenuItem exitToolStripMenuItem;
 		private System.Windows.Forms.ToolStripMenuItem dllRegisterToolStripMenuItem;
 		private System.Windows.Forms.ProgressBar searchProgress;
 		private System.Windows.Forms.Label label9;
-		private System.Windows.Forms.Label lblblocapath;
+		private System.Windows.Forms.Label lblLocationPath;
 		private System.Windows.Forms.Label lblLocator;
 		private System.Windows.Forms.Label lblSearch;
 		private System.Windows.Forms.Label lblPSTCount;
@@ -1972,9 +1972,9 @@ namespace QUARENOR.OutlookMagic
                 progressBar.Visible = false;
                 lblLocator.Enabled = true;
                 lblLocator.Visible = true;
-                lblblocapath.Enabled = true;
-                lblblocapath.Visible = true;
-                lblblocapath.Text = m_DestinationPath;
+                lblLocationPath.Enabled = true;
+                lblLocationPath.Visible = true;
+                lblLocationPath.Text = m_DestinationPath;
             }
             lblPercent.Text = progressBar.Value.ToString() + "%";
             Application.DoEvents();
@@ -2068,7 +2068,7 @@ namespace QUARENOR.OutlookMagic
             }
         }
 
-        private void exitToolStripMenuItem_Click(object sender, EventArgs e)
+        private void openToolStripMenuItem_Click(object sender, EventArgs e)
         {
             btnBrowse_Click(sender, e);
         }
@@ -2114,7 +2114,7 @@ namespace QUARENOR.OutlookMagic
             m_SaveFileConvention = FileConvention.Default;
         }
 
-        private void exitToolStripMenuItem1_Click(object sender, EventArgs e)
+        private void exitToolStripMenuItem_Click(object sender, EventArgs e)
         {
             Close();
         }
