@@ -176,7 +176,7 @@ namespace QUARENOR.OutlookMagic
 		/*
 		 * Command Line Version!
 		 * */
-		public FrmMain(string mountPoint,string destPath,string targetType)
+		public FrmMain(string sourcePath,string destPath,string targetType)
 		{
 			//
 			// Required for Windows Form Designer support
@@ -193,7 +193,7 @@ namespace QUARENOR.OutlookMagic
 				XmlConfigurator.Configure();
 				
 				m_SubFolders = chkSubFolders.Checked;
-				txtBrowse.Text = mountPoint;
+				txtBrowse.Text = sourcePath;
 				m_CommandLineInvoke = true;
 				txtDestination.Text = destPath;
 				m_TempPath = destPath;
@@ -235,8 +235,8 @@ namespace QUARENOR.OutlookMagic
 		}
 		private void registerRedemption()
 		{
-			string boolRegisterRedeption = ConfigurationManager.AppSettings["DllRegister"];			
-			if(boolRegisterRedeption=="true")
+			string dllRegisterSetting = ConfigurationManager.AppSettings["DllRegister"];			
+			if(dllRegisterSetting=="true")
 			{
 				dllRegisterToolStripMenuItem.Visible=true;
 				dllRegisterToolStripMenuItem.Enabled = true;
@@ -276,16 +276,16 @@ namespace QUARENOR.OutlookMagic
                 btnClose.Enabled = false;
                 if (!m_CommandLineInvoke)
                 {
-                    FolderBrowserDialog m_folderBrowser = new FolderBrowserDialog();
+                    FolderBrowserDialog folderBrowser = new FolderBrowserDialog();
 
-                    m_folderBrowser.ShowNewFolderButton = false;
-                    m_folderBrowser.Description = "Select the Folder";
+                    folderBrowser.ShowNewFolderButton = false;
+                    folderBrowser.Description = "Select the Folder";
 
-                    if (m_folderBrowser.ShowDialog() == DialogResult.Cancel)
+                    if (folderBrowser.ShowDialog() == DialogResult.Cancel)
                     {
                         return;
                     }
-                    txtBrowse.Text = m_folderBrowser.SelectedPath;
+                    txtBrowse.Text = folderBrowser.SelectedPath;
                 }
 
                 if (chkSubFolders.Checked)
@@ -480,7 +480,7 @@ namespace QUARENOR.OutlookMagic
                 {
                     try
                     {
-                        if (is_job_cancelled())
+                        if (isJobCancelled())
                         {
                             return;
                         }
@@ -525,7 +525,7 @@ namespace QUARENOR.OutlookMagic
 		{
 			searchCancelEvt.Set();
 		}
-		private bool is_job_cancelled()
+		private bool isJobCancelled()
 		{
 			return searchCancelEvt.WaitOne(0,true);
 		}
@@ -540,7 +540,7 @@ namespace QUARENOR.OutlookMagic
             ThreadData tData = (ThreadData)threadData;
             string pstFilePath = tData.PSTFilePath;
             string pstName = tData.PSTName;
-            bool strUnicode = false;
+            bool isUnicode = false;
 			
             try
             {
@@ -552,17 +552,17 @@ namespace QUARENOR.OutlookMagic
                 try
                 {
                     rdoStore = rdoSession.LogonPstStore(pstFilePath, Redemption.rdoMsgFileFormat.olMsgFileFormatUnicode, null, null, null);
-                    strUnicode = true;
+                    isUnicode = true;
                 }
                 catch
                 {
                     rdoStore = rdoSession.LogonPstStore(pstFilePath, Redemption.rdoMsgFileFormat.olMsgFileFormatAnsi, null, null, null);
-                    strUnicode = false;
+                    isUnicode = false;
                 }
                 string pstDirPath = getFolderName(m_TempPath + "\\" + pstName + DateTime.Now.ToString("_dd_MM_hh_mm_ss"), true);
 
                 Directory.CreateDirectory(pstDirPath);
-                if (strUnicode)
+                if (isUnicode)
                 {
                     string filterFlag = ConfigurationManager.AppSettings["Filter"];
                     if (filterFlag == "true")
@@ -612,7 +612,7 @@ namespace QUARENOR.OutlookMagic
 				{
 					try
 					{
-						if (is_job_cancelled())
+						if (isJobCancelled())
 						{
 							return;
 						}
@@ -656,7 +656,7 @@ namespace QUARENOR.OutlookMagic
 						itemCount = convertEmailToMSG(rdoSession, rDOFolder, tempDirPath, sourcepath,pstName);
 
 					}
-					if (is_job_cancelled())
+					if (isJobCancelled())
 					{
 						return 0;
 					}
@@ -681,7 +681,7 @@ namespace QUARENOR.OutlookMagic
 				}
 				foreach(RDOMail mailItem in rDOFolder.Items)
 				{
-					if (is_job_cancelled())
+					if (isJobCancelled())
 					{
 						return 0;
 					}
@@ -915,7 +915,7 @@ namespace QUARENOR.OutlookMagic
 					{
 						RDOFolder rfolder = rdoFolder.Folders[j];
 						RecursiveFldrCall(SourceStore, rfolder, pstFilePath, pstDirPath, rdoSession,pstName);						
-						if (is_job_cancelled())
+						if (isJobCancelled())
 						{
 							return 0;
 						}
@@ -1016,51 +1016,51 @@ namespace QUARENOR.OutlookMagic
                 RDOSearchFolder rdoSearchFolder = rdoSearchRoot.Folders.AddSearchFolder("QUARENOR Outlook Magic v3.1.0.0", null);
                 rdoSearchFolder.SearchContainers.Add(rdoStore.IPMRootFolder);
 
-                string m_From = null;
-                string m_To = null;
+                string fromDate = null;
+                string toDate = null;
                 if (m_FromDate.Month < 10)
                 {
-                    m_From = m_FromDate.Year + "-0" + m_FromDate.Month;
+                    fromDate = m_FromDate.Year + "-0" + m_FromDate.Month;
                 }
                 else
                 {
-                    m_From = m_FromDate.Year + "-" + m_FromDate.Month;
+                    fromDate = m_FromDate.Year + "-" + m_FromDate.Month;
                 }
                 if (m_FromDate.Day < 10)
                 {
-                    m_From = m_From + "-0" + m_FromDate.Day;
+                    fromDate = fromDate + "-0" + m_FromDate.Day;
                 }
                 else
                 {
-                    m_From = m_From + "-" + m_FromDate.Day;
+                    fromDate = fromDate + "-" + m_FromDate.Day;
                 }
                 if (m_ToDate.Month < 10)
                 {
-                    m_To = m_ToDate.Year + "-0" + m_ToDate.Month;
+                    toDate = m_ToDate.Year + "-0" + m_ToDate.Month;
                 }
                 else
                 {
-                    m_To = m_ToDate.Year + "-" + m_ToDate.Month;
+                    toDate = m_ToDate.Year + "-" + m_ToDate.Month;
                 }
 
                 if (m_ToDate.Day < 10)
                 {
-                    m_To = m_To + "-0" + m_ToDate.Day;
+                    toDate = toDate + "-0" + m_ToDate.Day;
                 }
                 else
                 {
-                    m_To = m_To + "-" + m_ToDate.Day;
+                    toDate = toDate + "-" + m_ToDate.Day;
                 }
                 string restrictCondn = null;
                 // In-case of Messages
                 if (chkEmails.Checked)
                 {
-                    restrictCondn = "((ReceivedTime >= '" + m_From + " 00:00:00' AND ReceivedTime <='" + m_To + " 23:59:59') " +
+                    restrictCondn = "((ReceivedTime >= '" + fromDate + " 00:00:00' AND ReceivedTime <='" + toDate + " 23:59:59') " +
                                       "AND  (MessageClass IN (" + ConfigurationManager.AppSettings["MailMessageClass"] + ")) " +
                                       "AND (MessageClass <> " + ConfigurationManager.AppSettings["CalendarMessageClass"] + ") " +
                                        "AND (MessageClass <> " + ConfigurationManager.AppSettings["ContactMessageClass"] + ") " +
                                        "AND (MessageClass <> 'IPM.DistList'))" +
-                                        "OR (([ReceivedTime] IS NULL)AND([CreationTime] >= '" + m_From + " 00:00:00' AND [CreationTime] <='" + m_To + " 23:59:59') " +
+                                        "OR (([ReceivedTime] IS NULL)AND([CreationTime] >= '" + fromDate + " 00:00:00' AND [CreationTime] <='" + toDate + " 23:59:59') " +
                                       "AND  (MessageClass IN (" + ConfigurationManager.AppSettings["MailMessageClass"] + ")) " +
                                       "AND (MessageClass <> " + ConfigurationManager.AppSettings["CalendarMessageClass"] + ") " +
                                        "AND (MessageClass <> " + ConfigurationManager.AppSettings["ContactMessageClass"] + ") " +
@@ -1070,13 +1070,13 @@ namespace QUARENOR.OutlookMagic
                 // In-case of Contacts
                 if (String.IsNullOrEmpty(restrictCondn) && chkContacts.Checked)
                 {
-                    restrictCondn = "((CreationTime >= '" + m_From + " 00:00:00' AND CreationTime <='" + m_To + " 23:59:59') " +
+                    restrictCondn = "((CreationTime >= '" + fromDate + " 00:00:00' AND CreationTime <='" + toDate + " 23:59:59') " +
                                 "AND  (MessageClass LIKE " + ConfigurationManager.AppSettings["ContactMessageClass"] + ") " +
                                  " OR (MessageClass LIKE 'IPM.DistList'))";
                 }
                 else if (!String.IsNullOrEmpty(restrictCondn) && chkContacts.Checked)
                 {
-                    restrictCondn += "OR ((CreationTime >= '" + m_From + " 00:00:00' AND CreationTime <='" + m_To + " 23:59:59') " +
+                    restrictCondn += "OR ((CreationTime >= '" + fromDate + " 00:00:00' AND CreationTime <='" + toDate + " 23:59:59') " +
                                       "AND  (MessageClass LIKE " + ConfigurationManager.AppSettings["ContactMessageClass"] + ") " +
                                       "OR (MessageClass LIKE 'IPM.DistList'))";
                 }
@@ -1084,34 +1084,34 @@ namespace QUARENOR.OutlookMagic
                 // In-case of Calendar
                 if (String.IsNullOrEmpty(restrictCondn) && chkCalendar.Checked)
                 {
-                    restrictCondn = "(([Start] >= '" + m_From + " 00:00:00' AND [Start] <='" + m_To + " 23:59:59') " +
+                    restrictCondn = "(([Start] >= '" + fromDate + " 00:00:00' AND [Start] <='" + toDate + " 23:59:59') " +
                                       "AND  MessageClass LIKE " + ConfigurationManager.AppSettings["CalendarMessageClass"] + ") " +
                                        " ";
                 }
                 else if (!String.IsNullOrEmpty(restrictCondn) && chkCalendar.Checked)
                 {
-                    restrictCondn += "OR (([Start] >= '" + m_From + " 00:00:00' AND [Start] <='" + m_To + " 23:59:59') " +
+                    restrictCondn += "OR (([Start] >= '" + fromDate + " 00:00:00' AND [Start] <='" + toDate + " 23:59:59') " +
                                       "AND  MessageClass LIKE " + ConfigurationManager.AppSettings["CalendarMessageClass"] + ") " +
                                        " ";
                 }
                 // In-Case of Tasks
                 if (String.IsNullOrEmpty(restrictCondn) && chkTasks.Checked)
                 {
-                    restrictCondn = "(([StartDate] >= '" + m_From + " 00:00:00' AND [StartDate] <='" + m_To + " 23:59:59') " +
+                    restrictCondn = "(([StartDate] >= '" + fromDate + " 00:00:00' AND [StartDate] <='" + toDate + " 23:59:59') " +
                                       "AND  MessageClass IN (" + ConfigurationManager.AppSettings["TaskMessageClass"] + ")) " +
                                        " ";
 
-                    restrictCondn += " OR (([StartDate] IS NULL)AND([CreationTime] >= '" + m_From + " 00:00:00' AND [CreationTime] <='" + m_To + " 23:59:59') " +
+                    restrictCondn += " OR (([StartDate] IS NULL)AND([CreationTime] >= '" + fromDate + " 00:00:00' AND [CreationTime] <='" + toDate + " 23:59:59') " +
                                       "AND  MessageClass IN (" + ConfigurationManager.AppSettings["TaskMessageClass"] + ")) " +
                                        " ";
                 }
                 else if (!String.IsNullOrEmpty(restrictCondn) && chkTasks.Checked)
                 {
-                    restrictCondn += " OR (([StartDate] >= '" + m_From + " 00:00:00' AND [StartDate] <='" + m_To + " 23:59:59') " +
+                    restrictCondn += " OR (([StartDate] >= '" + fromDate + " 00:00:00' AND [StartDate] <='" + toDate + " 23:59:59') " +
                                       "AND  MessageClass IN (" + ConfigurationManager.AppSettings["TaskMessageClass"] + ")) " +
                                        " ";
 
-                    restrictCondn += " OR (([StartDate] IS NULL)AND([CreationTime] >= '" + m_From + " 00:00:00' AND [CreationTime] <='" + m_To + " 23:59:59') " +
+                    restrictCondn += " OR (([StartDate] IS NULL)AND([CreationTime] >= '" + fromDate + " 00:00:00' AND [CreationTime] <='" + toDate + " 23:59:59') " +
                                       "AND  MessageClass IN (" + ConfigurationManager.AppSettings["TaskMessageClass"] + ")) " +
                                        " ";
                 }
@@ -2030,17 +2030,17 @@ namespace QUARENOR.OutlookMagic
         private void btnDestBrowse_Click(object sender, EventArgs e)
         {
             btnClose.Enabled = false;
-            FolderBrowserDialog m_folderBrowser = new FolderBrowserDialog();
+            FolderBrowserDialog folderBrowser = new FolderBrowserDialog();
 
             // Description of the Folder Browser
-            m_folderBrowser.ShowNewFolderButton = true;
-            m_folderBrowser.Description = "Select the destination";
+            folderBrowser.ShowNewFolderButton = true;
+            folderBrowser.Description = "Select the destination";
 
-            if (m_folderBrowser.ShowDialog() == DialogResult.Cancel)
+            if (folderBrowser.ShowDialog() == DialogResult.Cancel)
             {
                 return;
             }
-            txtDestination.Text = m_folderBrowser.SelectedPath;
+            txtDestination.Text = folderBrowser.SelectedPath;
             txtDestination.ReadOnly = true;
 
             m_TempPath = Application.StartupPath + "\\" + m_appendFileName;
