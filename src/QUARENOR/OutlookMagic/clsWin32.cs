@@ -24,15 +24,14 @@ namespace QUARENOR.OutlookMagic
         private System.Collections.ArrayList m_arrpath;
         public clsWin32() 
         {
-            this.m_LogFile = (log4net.ILog)LogManager.GetLogger(typeof(clsWin32));
+            this.m_LogFile = LogManager.GetLogger(typeof(clsWin32));
             this.m_arrpath = new ArrayList();
         }
        
 
         public string SpecialChar(string path) 
         {
-            string _str = null;
-            return _str;
+            return null;
         }
 
         /// <summary>
@@ -110,10 +109,9 @@ namespace QUARENOR.OutlookMagic
         /// </summary>
         internal  void MoveMSG(string p_TempFilePath, string p_Destination, string p_appendedstr)
         {
-            String[] PstPath = p_TempFilePath.Split('\\');
             // Leading backslashes are dropped so the join never yields a doubled separator.
             p_appendedstr = p_appendedstr.TrimStart('\\');
-            if (p_Destination.EndsWith("\\") == true)
+            if (p_Destination.EndsWith("\\"))
             {
                 p_Destination = p_Destination + p_appendedstr;
             }
@@ -122,19 +120,19 @@ namespace QUARENOR.OutlookMagic
                 p_Destination = p_Destination + "\\" + p_appendedstr;
             }
             string _filename = Path.GetFileName(p_TempFilePath);
-            string m_Path = CreateDirW(p_Destination, false);
-            String new_location_destination = m_Path + "\\" + _filename;
+            string folderPath = CreateDirW(p_Destination, false);
+            String new_location_destination = folderPath + "\\" + _filename;
 
             // Doubled separators are collapsed because a \\?\ path is passed on without
             // normalization; a share path, left with one leading backslash, takes the UNC form.
             p_TempFilePath = p_TempFilePath.Replace("\\\\", "\\");
-            String orgi = (p_TempFilePath.StartsWith("\\") ? "\\\\?\\UNC" : "\\\\?\\") + p_TempFilePath;
+            String sourcePath = (p_TempFilePath.StartsWith("\\") ? "\\\\?\\UNC" : "\\\\?\\") + p_TempFilePath;
 
             // A failed move is only logged; the file stays at its source and the caller is not
             // told.
-            if (!MoveFile(orgi, new_location_destination))
+            if (!MoveFile(sourcePath, new_location_destination))
             {
-                m_LogFile.Error("File not moved and will be found at the location :"+orgi);
+                m_LogFile.Error("File not moved and will be found at the location :"+sourcePath);
 
             }
         }
