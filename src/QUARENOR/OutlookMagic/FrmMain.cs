@@ -604,8 +604,7 @@ namespace QUARENOR.OutlookMagic
 			try
 			{
 				int itemCount = 0;
-				int count = 0;
-				count = IteratingMailItem(rdoStore,rdoStore.IPMRootFolder, rdoSession, pstFilePath, tempDirPath,pstName);
+				int count = IteratingMailItem(rdoStore,rdoStore.IPMRootFolder, rdoSession, pstFilePath, tempDirPath,pstName);
 				totalCntDone += count;
 
 				for (int i = 1; i <= rdoStore.IPMRootFolder.Folders.Count; i++)
@@ -675,10 +674,6 @@ namespace QUARENOR.OutlookMagic
 			try
 			{
 				isConvert = false;
-				if (m_FullVersion)
-				{
-					int rCount = rDOFolder.Items.Count;
-				}
 				foreach(RDOMail mailItem in rDOFolder.Items)
 				{
 					if (isJobCancelled())
@@ -782,7 +777,7 @@ namespace QUARENOR.OutlookMagic
 							}
 							else
 							{
-								fileName = mailItem.EntryID.ToString();
+								fileName = mailItem.EntryID;
 							}
 
 							if (rbMSG.Checked)
@@ -906,8 +901,7 @@ namespace QUARENOR.OutlookMagic
 			int itemCount = 0;
 			try
 			{
-				int totalCntDone = 0;;
-				totalCntDone = IteratingMailItem(SourceStore, rdoFolder, rdoSession, pstFilePath, pstDirPath,pstName);
+				int totalCntDone = IteratingMailItem(SourceStore, rdoFolder, rdoSession, pstFilePath, pstDirPath,pstName);
 				itemCount += totalCntDone;
 				if (rdoFolder.Folders.Count > 0)
 				{
@@ -1188,11 +1182,7 @@ namespace QUARENOR.OutlookMagic
         {
             bool isConvert = true;
 
-			if(m_FullVersion)
-			{
-				int rCount = rdoFolder.Items.Count;
-			}
-            foreach (RDOMail mailItem in (IEnumerable)rdoFolder.Items)
+            foreach (RDOMail mailItem in rdoFolder.Items)
             {
                 isConvert = false;
 				if(!m_FullVersion && count >= 15)
@@ -1475,11 +1465,7 @@ namespace QUARENOR.OutlookMagic
         {
             int count = 0;
             bool isConvert = false;
-			if(m_FullVersion)
-			{
-				int rCount = rdoSearchFolder.Items.Count;
-			}
-            foreach (RDOMail mailItem in (IEnumerable)rdoSearchFolder.Items)
+            foreach (RDOMail mailItem in rdoSearchFolder.Items)
             {
                 isConvert = false;
 				if(!m_FullVersion && count >= 15)
@@ -1579,7 +1565,7 @@ namespace QUARENOR.OutlookMagic
                                 }
                                 else
                                 {
-                                    fileName = mailItem.EntryID.ToString();
+                                    fileName = mailItem.EntryID;
                                 }
 
                                 if (rbMSG.Checked)
@@ -1786,7 +1772,6 @@ namespace QUARENOR.OutlookMagic
                 string str;
                 for (int i = 1; i < fileName.Length; i++)
                 {
-                    str = "";
                     str = fileName[i];
                     foreach (char c in invalidFileNameChars)
                     {
@@ -1992,7 +1977,7 @@ namespace QUARENOR.OutlookMagic
 			ps.ErrorDialogParentHandle = this.Handle;
             try
             {
-                Process p = Process.Start(ps);
+                Process.Start(ps);
             }
             catch (Exception ex)
             {
@@ -2135,8 +2120,7 @@ namespace QUARENOR.OutlookMagic
         {
             try
             {
-                string dllPath = null;
-                dllPath = System.IO.Path.Combine(Application.StartupPath, "Redemption.dll");
+                string dllPath = Path.Combine(Application.StartupPath, "Redemption.dll");
                 string param = "/s " + "\"" + dllPath + "\"";
 				m_LogFile.Error("dllpath :=" + dllPath);
 				System.Diagnostics.Process _proc = new System.Diagnostics.Process();
