@@ -1,10 +1,7 @@
 using System;
-using System.Collections;
 using System.ComponentModel;
 using System.Diagnostics;
-using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using QUARENOR.OutlookMagic;
 using log4net;
 using log4net.Config;
 using System.IO;

@@ -1,7 +1,3 @@
-using log4net;
-using log4net.Config;
-using Microsoft.Win32;
-using System.Security.Principal;
 using System.Windows.Forms;
 
 namespace QUARENOR.OutlookMagic

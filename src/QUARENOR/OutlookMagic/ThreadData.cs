@@ -1,6 +1,3 @@
-using System.Runtime.Remoting.Messaging;
-using System.Security.Permissions;
-
 namespace QUARENOR.OutlookMagic
 {
     /// <summary>
@@ -11,8 +8,5 @@ namespace QUARENOR.OutlookMagic
         internal string PSTName;
         internal string PSTFilePath;
         internal int Count ;
-        public ThreadData()
-        {
-        }
     }
 }
