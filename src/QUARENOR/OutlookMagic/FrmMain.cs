@@ -580,16 +580,15 @@ namespace QUARENOR.OutlookMagic
                     updatePSTStatus(pstFilePath, "Done");
                 }
                 rdoSession.Logoff();
-                Interlocked.Increment(ref m_PSTDoneCount);
             }
             catch (Exception ex)
             {
                 updatePSTStatus(pstFilePath, ex.Message);
                 updatePSTStatus(pstFilePath, "Error");
-                Interlocked.Increment(ref m_PSTDoneCount);
             }
             finally
             {
+                Interlocked.Increment(ref m_PSTDoneCount);
                 if (Interlocked.Decrement(ref m_EventIndexCnt) == 0)
                     m_Event.Set();
             }
